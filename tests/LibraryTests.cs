@@ -18,6 +18,7 @@ namespace ELNERIA.Instruments.Tests
             Environment.SetEnvironmentVariable("FTD2XX_DEVICES", "AT0009=ELNERIA-Atlantis Platforms");
             atlantis.StartListener();
             Assert.True(connected.WaitOne(5000));
+            Assert.Equal(0, atlantis.Connect("AT0009"));
 
             Environment.SetEnvironmentVariable("FTD2XX_DEVICES", null);
             Assert.True(disconnected.WaitOne(5000));

@@ -102,8 +102,8 @@ namespace ELNERIA.Instruments.CommandTools.AtlantisPlatform
               {
                 Library.PlatformsMotion motion = Device.GetMotion();
                 Library.PlatformsHeight position = Device.GetPosition();
-                // Whether the command succeeds is decided by the motion reply alone.
-                if (motion != null)
+                // The command succeeds only when both the motion and the position replies parse.
+                if (motion != null && position != null)
                 {
                   RetString += "<Code>0</Code>";
                   RetString += "<Message>";

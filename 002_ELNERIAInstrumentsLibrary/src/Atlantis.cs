@@ -141,18 +141,23 @@ namespace ELNERIA.Instruments.Library
         /// <returns>'0' si la conexión ha tenido éxito, '-1' en caso contrario.</returns>
         public int Connect(string SerialNumber)
         {
-            // A new FTDI instance replaces the one the listener uses. From then on ConnCheck works
-            // with this handle.
+            // A new FTDI instance replaces the one the listener uses, which is closed first if it
+            // is open. From then on ConnCheck works with this handle.
+            if (myFtdiDevice != null && myFtdiDevice.IsOpen)
+            {
+                myFtdiDevice.Close();
+            }
             myFtdiDevice = new FTDI();
             ftStatus = myFtdiDevice.OpenBySerialNumber(SerialNumber);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
             {
                 return -1;
             }
-            // A baud-rate failure returns -1, but the device opened just above stays open.
+            // A baud-rate failure closes the device opened just above and returns -1.
             ftStatus = myFtdiDevice.SetBaudRate(_BAUDRATE);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
             {
+                myFtdiDevice.Close();
                 return -1;
             }
             
@@ -338,6 +343,7 @@ namespace ELNERIA.Instruments.Library
         /// <returns>la frase que se debe extraer.</returns>
         private string SendDataToDevice(string sData, bool flagRead)
         {
+            FTDI.FT_STATUS ftStatus = FTDI.FT_STATUS.FT_OK;
             uint numBytesWritten;
             try
             {
@@ -387,7 +393,6 @@ namespace ELNERIA.Instruments.Library
                 if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 {
                     Console.WriteLine("Failed to read data (error " + ftStatus.ToString() + ")");
-                    Console.ReadKey();
                     return ("Error RX FTDI not OK");
                 }
                 return sDataRx;
