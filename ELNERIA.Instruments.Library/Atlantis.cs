@@ -97,7 +97,7 @@ namespace ELNERIA.Instruments.Library
     public class Atlantis
     {
         private const int _BAUDRATE = 57600;
-        private const string _SNDEVICE = "ELNERIA-Atlantis Platforms";
+        private const string _DEVICEDESCRIPTION = "ELNERIA-Atlantis Platforms";
         uint ftdiDeviceCount;
         FTD2XX_NET.FTDI.FT_STATUS ftStatus = FTD2XX_NET.FTDI.FT_STATUS.FT_OK;
         FTDI myFtdiDevice;
@@ -197,7 +197,7 @@ namespace ELNERIA.Instruments.Library
             ftStatus = myFtdiDevice.GetNumberOfDevices(ref ftdevicecount);
             //Get the info
             FTDI.FT_DEVICE_INFO_NODE[] ftdidevices = new FTDI.FT_DEVICE_INFO_NODE[ftdevicecount];
-            FTDI.FT_DEVICE_INFO_NODE[] UBDev = null;
+            FTDI.FT_DEVICE_INFO_NODE[] atlantisDevices = null;
             ftStatus = myFtdiDevice.GetDeviceList(ftdidevices);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
             {
@@ -213,22 +213,22 @@ namespace ELNERIA.Instruments.Library
                 // not null.
                 for (uint devIndex = 0; (devIndex < ftdevicecount); devIndex++)
                 {
-                    if (ftdidevices[devIndex].Description.ToString() == _SNDEVICE) c++;
+                    if (ftdidevices[devIndex].Description.ToString() == _DEVICEDESCRIPTION) c++;
                 }
                 //Create array of devices
-                 UBDev = new FTDI.FT_DEVICE_INFO_NODE[c];
+                 atlantisDevices = new FTDI.FT_DEVICE_INFO_NODE[c];
                  //Get devices
                  for (uint devIndex = 0; (devIndex < ftdevicecount); devIndex++)
                  {
-                     if (ftdidevices[devIndex].Description.ToString() == _SNDEVICE)
+                     if (ftdidevices[devIndex].Description.ToString() == _DEVICEDESCRIPTION)
                      {
-                         UBDev[i] = ftdidevices[devIndex];
+                         atlantisDevices[i] = ftdidevices[devIndex];
                          i++;
                      }
                  }
             }
             catch { return null; }
-            return UBDev;
+            return atlantisDevices;
         }
 
         /// <summary>
@@ -280,7 +280,7 @@ namespace ELNERIA.Instruments.Library
                                     Console.WriteLine("Serial Number: " + ftdidevices[devIndex].SerialNumber.ToString());
                                     Console.WriteLine("Description: " + ftdidevices[devIndex].Description.ToString());
                                   
-                                    if (ftdidevices[devIndex].Description == _SNDEVICE)
+                                    if (ftdidevices[devIndex].Description == _DEVICEDESCRIPTION)
                                     {
                                         flg = true;
                                     }
@@ -293,7 +293,7 @@ namespace ELNERIA.Instruments.Library
                                 // The device is opened by description, not by serial number. With
                                 // several matching devices, which one is opened is left to the
                                 // driver.
-                                ftStatus = myFtdiDevice.OpenByDescription(_SNDEVICE);
+                                ftStatus = myFtdiDevice.OpenByDescription(_DEVICEDESCRIPTION);
                                 if (ftStatus != FTDI.FT_STATUS.FT_OK)
                                 {
                                     Console.WriteLine("Failed to open device (error " + ftStatus.ToString() + ")");
