@@ -622,8 +622,7 @@ namespace ELNERIA.Instruments.Library
             // raw reply is wrapped as "RAW:_..._" so the caller can see what arrived.
             if (cvers.Length == 2)
             {
-                if (cvers[1] == "0") return (cvers[1]);
-                else return (cvers[1]);
+                return (cvers[1]);
             }
             //Si llegamos aqui es que hay alguna falla 
             return "RAW:_"+sraw+"_";
